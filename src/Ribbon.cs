@@ -907,7 +907,7 @@ namespace AddinRibbon
         /// This is the same read-modify-write pattern as SaveEInvoiceFormat, for one key under
         /// "Addin".
         /// </summary>
-        private void SaveAddinSetting(String Key, JSONNode Value)
+        internal static void SaveAddinSetting(String Key, JSONNode Value)
         {
             String GlobalPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALVAVEX software GmbH", "ALVAVEX pdf brewer", "Global.config.json.txt");
             JSONNode Settings = null;
