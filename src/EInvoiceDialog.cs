@@ -7,7 +7,7 @@ namespace AddinRibbon
     /// The e-invoice options: the payment means code. OK keeps a whole number in the settings and
     /// in the settings file; anything else leaves the dialog open.
     /// </summary>
-    public class EInvoiceDialog : Window
+    internal class EInvoiceDialog : Window
     {
         public EInvoiceDialog(CustomResourceManager Manager, SettingsReader Settings)
         {

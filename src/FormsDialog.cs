@@ -7,7 +7,7 @@ namespace AddinRibbon
     /// The form options: the style of check boxes, Check or Cross. OK keeps the choice in the
     /// settings and in the settings file.
     /// </summary>
-    public class FormsDialog : Window
+    internal class FormsDialog : Window
     {
         public FormsDialog(CustomResourceManager Manager, SettingsReader Settings)
         {

@@ -10,7 +10,7 @@ namespace AddinRibbon
     /// window is loaded, and the window closes when the worker completes; where a success check
     /// is given and answers true, the success message is shown first.
     /// </summary>
-    public class ProgressDialog : Window
+    internal class ProgressDialog : Window
     {
         public ProgressDialog(CustomResourceManager Manager, BackgroundWorker Worker, string Message)
             : this(Manager, Worker, Message, null, null)

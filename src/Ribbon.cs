@@ -58,6 +58,7 @@ namespace AddinRibbon
             this.Color = BrewerSettings.UIColorMain;
             this.FormFieldsChecked = BrewerSettings.AddinForms;
             this.EInvoicesChecked = BrewerSettings.AddinEInvoice;
+            this.PresentationModeChecked = BrewerSettings.AddinPresentationMode;
             this.SelectedInvoice = BrewerSettings.SelectedInvoice;
 
             // Without the converter executable the resource name is cleared, so GetResourceText
@@ -812,6 +813,7 @@ namespace AddinRibbon
             {
                 // Clearing the alias first means that choosing a built-in format drops any earlier
                 // customer alias.
+                String PreviousInvoice = this.SelectedInvoice;
                 this.SelectedInvoice = "";
                 // Customer aliases take priority over built-in IDs. If several aliases share an
                 // Id, the last one wins.
@@ -857,6 +859,7 @@ namespace AddinRibbon
                         // Unknown IDs return before anything is saved, so the stored format and
                         // the menu stay as they were.
                         default:
+                            this.SelectedInvoice = PreviousInvoice;
                             return;
                     }
                 }
@@ -1019,6 +1022,8 @@ namespace AddinRibbon
             this.RibbonUI.InvalidateControl("einvoiceZ21");
             this.RibbonUI.InvalidateControl("einvoiceZ21B");
             this.RibbonUI.InvalidateControl("einvoiceZ21C");
+            this.RibbonUI.InvalidateControl("einvoiceXR");
+            this.RibbonUI.InvalidateControl("einvoiceXR122");
             this.RibbonUI.InvalidateControl("einvoiceXR200");
             this.RibbonUI.InvalidateControl("einvoiceFX");
             this.RibbonUI.InvalidateControl("einvoiceFXB");
