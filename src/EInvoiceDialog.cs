@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace AddinRibbon
@@ -7,18 +6,12 @@ namespace AddinRibbon
     /// The e-invoice options: the payment means code. OK keeps a whole number in the settings and
     /// in the settings file; anything else leaves the dialog open.
     /// </summary>
-    internal class EInvoiceDialog : Window
+    internal class EInvoiceDialog : OptionsDialog
     {
         public EInvoiceDialog(CustomResourceManager Manager, SettingsReader Settings)
         {
-            this.Title = Manager.GetString("EInvoiceDialogTitle");
-            this.SizeToContent = SizeToContent.WidthAndHeight;
-            this.ResizeMode = ResizeMode.NoResize;
-            StackPanel Panel = new StackPanel { Margin = new Thickness(20) };
-            Panel.Children.Add(new TextBlock { Text = Manager.GetString("EInvoiceDialogPaymentTypeCode") });
             TextBox Code = new TextBox { Text = Settings.PaymentTypeCode.ToString(), Width = 200 };
-            Panel.Children.Add(Code);
-            Panel.Children.Add(DialogButtons.Create(this, Manager, () =>
+            this.Build(Manager, "EInvoiceDialogTitle", "EInvoiceDialogPaymentTypeCode", () =>
             {
                 int PaymentTypeCode;
                 if (!int.TryParse(Code.Text, out PaymentTypeCode))
@@ -28,8 +21,7 @@ namespace AddinRibbon
                 Settings.PaymentTypeCode = PaymentTypeCode;
                 Ribbon.SaveAddinSetting("PaymentTypeCode", PaymentTypeCode);
                 return true;
-            }));
-            this.Content = Panel;
+            }, Code);
         }
     }
 }

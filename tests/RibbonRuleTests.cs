@@ -31,7 +31,8 @@ namespace AddinRibbon.Tests
         [Fact]
         public void AnAliasWinsOverABuiltInIdAndAnUnknownIdChangesNothing()
         {
-            SettingsReader.Instance.InvoiceAliases.Add(new InvoiceAlias { Id = "einvoiceZ10B", Name = "Z customer", Format = EInvoiceFormat.FatturaPA });
+            InvoiceAlias Alias = new InvoiceAlias { Id = "einvoiceZ10B", Name = "Z customer", Format = EInvoiceFormat.FatturaPA };
+            SettingsReader.Instance.InvoiceAliases.Add(Alias);
             try
             {
                 (WordHostAddIn AddIn, Office Office) = Start<WordHostAddIn>();
@@ -50,7 +51,7 @@ namespace AddinRibbon.Tests
             }
             finally
             {
-                SettingsReader.Instance.InvoiceAliases.RemoveAt(1);
+                SettingsReader.Instance.InvoiceAliases.Remove(Alias);
             }
         }
 
