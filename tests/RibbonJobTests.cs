@@ -197,14 +197,14 @@ namespace AddinRibbon.Tests
         public void KeepsThePresentationModeAndSwitchesItsImageAndTip()
         {
             (PowerPointHostAddIn AddIn, Office Office) = Start<PowerPointHostAddIn>();
-            Assert.Equal("Opens the PDF file in full screen, as a presentation.", AddIn.Ribbon.GetButtonLabelTip(Control("presentationModeButton")));
+            Assert.True(AddIn.Ribbon.RibbonPresentationModeGetPressed(Control("presentationModeButton")));
+            Assert.Equal("Opens the PDF file as a normal document.", AddIn.Ribbon.GetButtonLabelTip(Control("presentationModeButton")));
 
             Office.Click("presentationModeButton");
 
-            Assert.True((bool)Setting("AddinPresentationMode"));
-            Assert.True(new SettingsReader(SettingsReader.GlobalPath).AddinPresentationMode);
-            Assert.Equal("Opens the PDF file as a normal document.", AddIn.Ribbon.GetButtonLabelTip(Control("presentationModeButton")));
-            Assert.True(AddIn.Ribbon.IsImage(AddIn.Ribbon.GetButtonImage(Control("presentationModeButton")), "presentation_mode_disable"));
+            Assert.False((bool)Setting("AddinPresentationMode"));
+            Assert.Equal("Opens the PDF file in full screen, as a presentation.", AddIn.Ribbon.GetButtonLabelTip(Control("presentationModeButton")));
+            Assert.True(AddIn.Ribbon.IsImage(AddIn.Ribbon.GetButtonImage(Control("presentationModeButton")), "presentation_mode_enable"));
             Assert.Contains("presentationModeButton", Office.Invalidated);
         }
 

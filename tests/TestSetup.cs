@@ -13,7 +13,8 @@ namespace AddinRibbon.Tests
 {
     /// <summary>
     /// Before any test: the settings file in a temporary folder, with the e-invoice group and one
-    /// customer alias shown, and the converter stand-in where Ribbon looks for it.
+    /// customer alias shown and the presentation mode on, and the converter stand-in where Ribbon
+    /// looks for it.
     /// </summary>
     internal static class TestSetup
     {
@@ -26,6 +27,7 @@ namespace AddinRibbon.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsReader.GlobalPath));
             File.WriteAllText(SettingsReader.GlobalPath, new JObject(new JProperty("Addin", new JObject(
                 new JProperty("ViewEInvoiceWizard", true),
+                new JProperty("AddinPresentationMode", true),
                 new JProperty("InvoiceAliases", new JArray(new JObject(new JProperty("Id", "customerA"), new JProperty("Name", AliasName), new JProperty("Format", 5)))))))
                 .ToString());
             TestSetup.InstallConverter(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, Path.GetFileName(Ribbon.BrewerConverterExe))));
