@@ -875,7 +875,7 @@ namespace AddinRibbon
         private void SaveEInvoiceFormat(EInvoiceFormat Format)
         {
             SettingsReader.Instance.InvoiceType = Format;
-            String GlobalPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALVAVEX software GmbH", "ALVAVEX pdf brewer", "Global.config.json.txt");
+            String GlobalPath = SettingsReader.GlobalPath;
             JSONNode Settings = null;
             if (File.Exists(GlobalPath))
             {
@@ -912,7 +912,7 @@ namespace AddinRibbon
         /// </summary>
         internal static void SaveAddinSetting(String Key, JSONNode Value)
         {
-            String GlobalPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALVAVEX software GmbH", "ALVAVEX pdf brewer", "Global.config.json.txt");
+            String GlobalPath = SettingsReader.GlobalPath;
             JSONNode Settings = null;
             if (File.Exists(GlobalPath))
             {
