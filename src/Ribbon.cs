@@ -741,6 +741,7 @@ namespace AddinRibbon
                         case EInvoiceFormat.FacturXComfort:
                             Job.setProperty(AlvavexProperty.InvoiceType, "4");
                             Job.setProperty(AlvavexProperty.FacturXConformanceLevel, "1");
+                            Job.setProperty(AlvavexProperty.FacturXPaymentTypeCode, this.BrewerSettings.PaymentTypeCode.ToString());
                             break;
                         case EInvoiceFormat.FatturaPA:
                             Job.setProperty(AlvavexProperty.InvoiceType, "3");
