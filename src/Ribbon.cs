@@ -305,9 +305,8 @@ namespace AddinRibbon
         {
             if (this.EInvoicesChecked)
             {
-                if (this.AddIn is IEInvoiceAddIn)
+                if (this.AddIn is IEInvoiceAddIn EInvoiceAddIn)
                 {
-                    IEInvoiceAddIn EInvoiceAddIn = (IEInvoiceAddIn)this.AddIn;
                     this.CreateEInvoice(EInvoiceAddIn, Params);
                     return;
                 }
